@@ -11,13 +11,11 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using DevExpress.Web.ASPxEditors;
-using EntityLayer.CommonELS;
 using Ionic.Zip;
 using System.Collections.Generic;
 using BusinessLogicLayer;
 using System.Web.Services;
 using System.Web.Script.Serialization;
-using DevExpress.Web.ASPxGridView;
 
 #endregion
 

@@ -9,16 +9,8 @@ using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using BusinessLogicLayer;
 using System.Data.SqlClient;
-using DataAccessLayer;
-using DevExpress.Web.Data;
-using DevExpress.Web.ASPxGridView;
-using EntityLayer.CommonELS;
 using System.Data.OleDb;
 using DevExpress.Web.ASPxEditors;
-using DevExpress.Utils;
-using BusinessLogicLayer.PdfReports;
-using CrystalDecisions.Shared;
-using CrystalDecisions.CrystalReports.Engine;
 using System.Web.Services;
 using Ionic.Zip;
 
@@ -27,16 +19,6 @@ public partial class Reports_PortfolioPerformanceFO_Beta : System.Web.UI.Page, S
 {
 
 
-    protected DropDownList ddldate, ddlGroup, ddlgrouptype, ddlmtmcalbasis, cmbgroup;
-    protected ASPxDateEdit dtfrom, dtfor, dtto;
-    protected CheckBox chknetpremium, ChkDISTRIBUTION;
-    Converter oconverter = new Converter();
-    DBEngine oDBEngine = new DBEngine();
-
-    DataSet ds = new DataSet();
-    DataTable dtExport = new DataTable();
-    DataTable dtReportHeader = new DataTable();
-    DataTable dtReportFooter = new DataTable();
 
 
 

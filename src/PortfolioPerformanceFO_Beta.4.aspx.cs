@@ -6,7 +6,6 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using DevExpress.Web.ASPxEditors;
-using DevExpress.Web.ASPxTreeList;
 using DevExpress.Web;
 using Ionic.Zip;
 

@@ -8,8 +8,6 @@ using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using System.Web.SessionState;
 using DevExpress.Web;
-using CrystalDecisions.CrystalReports.Engine;
-using CrystalDecisions.Shared;                      
 using BusinessLogicLayer;
 using System.Data.SqlClient;
 using Ionic.Zip;

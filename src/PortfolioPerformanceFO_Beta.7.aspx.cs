@@ -8,11 +8,7 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using System.IO;
-using DevExpress.Data.PivotGrid;
-using DevExpress.XtraCharts;
 using System.Security.Cryptography;
-using CrystalDecisions.Shared;
-using CrystalDecisions.CrystalReports.Engine;
 
 public partial class Reports_PortfolioPerformanceFO_Beta : System.Web.UI.Page, System.Web.UI.ICallbackEventHandler, System.Web.SessionState.IRequiresSessionState
 {

@@ -8,11 +8,8 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using BusinessLogicLayer;
-using EntityLayer.MailingEntity;
-using EntityLayer.CommonELS;
 using System.IO;
 using Ionic.Zip;
-using EntityLayer;
 public partial class Reports_PortfolioPerformanceFO_Beta : System.Web.UI.Page, System.Web.SessionState.IRequiresSessionState, System.Web.UI.ICallbackEventHandler 
 {
     /// <summary>
