@@ -899,7 +899,7 @@ public partial class Reports_PortfolioPerformanceFO_Beta : System.Web.UI.Page, S
                 // its own startup script under the same "JS" key. Once a script is registered for
                 // that key, later registrations are ignored, so only the first table's result is
                 // shown to the user.
-                string k1 = genericEmail.SaveEmailXML();
+                string k1 = oGenericEmail.SaveEmailXML();
                 if (k1 == "Success")
                 {
                     this.Page.ClientScript.RegisterStartupScript(this.GetType(), "JS", "<script language='JavaScript'>alert('Email Created Successfully!!!');Page_Load();</script>");

@@ -549,7 +549,7 @@ public partial class Reports_PortfolioPerformanceFO_Beta : System.Web.UI.Page, S
                 GC.Collect();
                 // Queued emails are saved once per table. The alert registered here uses the "JS"
                 // key, so only one alert per request reaches the browser.
-                string retvalue = genericEmail.SaveEmailXML();
+                string retvalue = oGenericEmail.SaveEmailXML();
                 if (retvalue == "Success")
                 {
                     this.Page.ClientScript.RegisterStartupScript(this.GetType(), "JS", "<script language='JavaScript'>alert('Email Created Successfully!!!');Page_Load();</script>");
