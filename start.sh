@@ -8,6 +8,7 @@ ROOT=$PWD RUN=$PWD/.run
 PGPORT=54329 TDSPORT=14330 FCGIPORT=9000 HTTPPORT=8080
 PGDATA=${TMPDIR:-/tmp}/pp-pgdata-$PGPORT
 mkdir -p "$RUN"
+./stop.sh
 
 need=()
 command -v mono >/dev/null || need+=(mono-devel)

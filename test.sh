@@ -3,7 +3,6 @@
 # Ends with a line "N passed, N failed".
 set -uo pipefail
 cd "$(dirname "$0")"
-./stop.sh
 trap ./stop.sh EXIT
 ./start.sh || exit 1
 dotnet test tests/Tests.csproj -nologo 2>&1 | tee .run/test.log

@@ -1,3 +1,0 @@
-namespace DevExpress.Web.ASPxEditors { public class ASPxDateEdit : System.Web.UI.WebControls.WebControl { public object Value; public string EditFormatString; } public class ASPxButton : System.Web.UI.WebControls.WebControl {} }
-namespace DevExpress.Web.ASPxCallbackPanel { public class ASPxCallbackPanel : System.Web.UI.WebControls.Panel { public System.Collections.Generic.Dictionary<string, object> JSProperties = new System.Collections.Generic.Dictionary<string, object>(); } }
-namespace DevExpress.Web.ASPxClasses { public class CallbackEventArgsBase : System.EventArgs { public string Parameter; } }
