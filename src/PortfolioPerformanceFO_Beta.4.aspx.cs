@@ -463,13 +463,13 @@ public partial class Reports_PortfolioPerformanceFO_Beta : System.Web.UI.Page,Sy
             }
             else
             {
-                if (dtGroup.Rows[0]["CUSTOMERID_MTMINSTRUCLOSE"] != DBNull.Value)
+                if (dtGroup.Rows[0]["GROUP_MTMINSTRUCLOSE"] != DBNull.Value)
                 {
-                    newrow4["MTM (Instr.Close)"] = oconverter.formatmoneyinUs(System.Convert.ToDecimal(dtGroup.Rows[0]["CUSTOMERID_MTMINSTRUCLOSE"].ToString()));
+                    newrow4["MTM (Instr.Close)"] = oconverter.formatmoneyinUs(System.Convert.ToDecimal(dtGroup.Rows[0]["GROUP_MTMINSTRUCLOSE"].ToString()));
                 }
-                if (dtGroup.Rows[0]["CUSTOMERID_MTMASSETCLOSE"] != DBNull.Value)
+                if (dtGroup.Rows[0]["GROUP_MTMASSETCLOSE"] != DBNull.Value)
                 {
-                    newrow4["MTM (Asset.Close)"] = oconverter.formatmoneyinUs(System.Convert.ToDecimal(dtGroup.Rows[0]["CUSTOMERID_MTMASSETCLOSE"].ToString()));
+                    newrow4["MTM (Asset.Close)"] = oconverter.formatmoneyinUs(System.Convert.ToDecimal(dtGroup.Rows[0]["GROUP_MTMASSETCLOSE"].ToString()));
                 }
             }
 
