@@ -88,7 +88,7 @@ public partial class Reports_PortfolioPerformanceFO_Beta : System.Web.UI.Page, S
                 }
                 this.ViewState["GRPmail"] = "mail";
             }
-            if (oDBEngine.SendReportBrportfolio(((this.ViewState["GRPmail"].ToString()).Trim()), (cmbgroup.Items[j].Text.ToString()).Trim(), ((this.ViewState["billdate"].ToString()).Trim()), "Portfolio Performance" + "[" + (this.ViewState["billdate"].ToString()).Trim() + "]", (cmbgroup.Items[j].Value)))
+            else if (oDBEngine.SendReportBrportfolio(((this.ViewState["GRPmail"].ToString()).Trim()), (cmbgroup.Items[j].Text.ToString()).Trim(), ((this.ViewState["billdate"].ToString()).Trim()), "Portfolio Performance" + "[" + (this.ViewState["billdate"].ToString()).Trim() + "]", (cmbgroup.Items[j].Value)))
             {
 				if ((this.ViewState["mailsendresult"].ToString()).Trim() == "errorsuccess")
                     {
