@@ -157,10 +157,10 @@ public partial class Reports_PortfolioPerformanceFO_Beta : System.Web.UI.Page, S
             dt.Columns.Remove("GRPID");
             dt.Columns.Remove("GRPNAME");
             dt.Columns.Remove("DATE");
-            // B/F Qty is dropped only when the date mode is other than "1" and the checkbox is
-            // ticked; both conditions are always evaluated because the operator is the
-            // non-short-circuit &.
-            if (ddldate.SelectedItem.Value.ToString() != "1" & ChkBFQty.Checked == true)
+            // B/F Qty is kept only for a period (date mode "1") with B/F not ignored, as in the
+            // other exports; it is dropped when the date mode is other than "1" or the checkbox is
+            // ticked.
+            if (ddldate.SelectedItem.Value.ToString() != "1" | ChkBFQty.Checked == true)
             {
                 dt.Columns.Remove("B/F Qty");
             }
@@ -242,10 +242,6 @@ public partial class Reports_PortfolioPerformanceFO_Beta : System.Web.UI.Page, S
             DataRow drfooter1 = footertable.NewRow();
             drfooter1[0] = "* * *  End Of Report * * *   ";
             footertable.Rows.Add(drfooter1);
-            // The full report is exported before any distribution or open-position files, so it is
-            // written in every case; the third argument is a comma-separated pair of total labels.
-            objExcel.ExportToExcelforExcel(dt, sFilename, "Asset Total :,Client Total :", exporttable, footertable);
-
             #region
             // FIstDT Client wise distribution copy
             DataView view1 = new DataView(ds.Tables[0]);
@@ -255,6 +251,20 @@ public partial class Reports_PortfolioPerformanceFO_Beta : System.Web.UI.Page, S
             selected = view1.ToTable(true, "CUSTOMERID", "CLIENTNAME");
             DataTable[] dtsplitbyclient = new DataTable[selected.Rows.Count];
             string[] sFilename1 = new string[selected.Rows.Count];
+            // Each slot gets its client's rows of dt (whose rows follow the source rows in order)
+            // and is named after the client's UCC.
+            for (int k = 0; k < selected.Rows.Count; k++)
+            {
+                dtsplitbyclient[k] = dt.Clone();
+                for (int r = 0; r < ds.Tables[0].Rows.Count; r++)
+                {
+                    if (ds.Tables[0].Rows[r]["CUSTOMERID"].ToString() == selected.Rows[k]["CUSTOMERID"].ToString())
+                    {
+                        dtsplitbyclient[k].ImportRow(dt.Rows[r]);
+                        sFilename1[k] = ds.Tables[0].Rows[r]["UCC"].ToString().Trim();
+                    }
+                }
+            }
             if (ChkDISTRIBUTION.Checked)
             {
                     if (chkOpenPosition.Checked)
@@ -332,6 +342,9 @@ public partial class Reports_PortfolioPerformanceFO_Beta : System.Web.UI.Page, S
                         ExcelExportDistCopy(ht1, aligh1, wt1, hideColumn1, Alignment1, width1, dts, filename);
                         return;
             }
+            // The full report is sent only when no distribution or open-position files were
+            // written above; the third argument is a comma-separated pair of total labels.
+            objExcel.ExportToExcelforExcel(dt, sFilename, "Asset Total :,Client Total :", exporttable, footertable);
 
             #endregion
         
