@@ -82,6 +82,11 @@ public class ReportProcedureTests
         var futures = Run("PerformanceReportFO_Test", ("@clients", "'CL001','CL003'"), ("@instrutype", Futures)).Tables[0];
         Assert.Equal(new[] { "CL001/1002", "CL003/1005" },
             futures.Rows.Cast<DataRow>().Select(r => r["CUSTOMERID"] + "/" + r["PRODUCTID"]).OrderBy(x => x));
+
+        // Nothing matches: still one table, with its columns, for the page's "no record" message.
+        var none = Assert.Single(Run("PerformanceReportFO_Test", ("@clients", "'CL999'")).Tables.Cast<DataTable>());
+        Assert.Empty(none.Rows);
+        Assert.Equal(62, none.Columns.Count);
     }
 
     [Fact]
