@@ -15,7 +15,6 @@ create or replace function pp_close(p_seriesid integer, p_day date) returns nume
     order by closingrates_date desc limit 1
 $$;
 
-drop type if exists pp_fo_position cascade;
 create type pp_fo_position as (
     customerid text, seriesid integer, bfqty numeric, buyqty numeric, buyvalue numeric,
     sellqty numeric, sellvalue numeric, bookedpl numeric, cfqty numeric, cfvalue numeric);
