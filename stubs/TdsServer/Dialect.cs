@@ -1,4 +1,4 @@
-// The bits of SQL Server's dialect that the project's SQL uses, for PostgreSQL: functions and an operator
+// Part of the SQL Server stand-in. The bits of SQL Server's dialect that the project's SQL uses, for PostgreSQL: functions and an operator
 // created at start, and a text rewrite (outside literals and comments) for what PostgreSQL's grammar refuses:
 // top N, [bracketed] names, the dbo. prefix.
 using System.Text;
