@@ -38,7 +38,7 @@ namespace DevExpress.Web.ASPxCallbackPanel
             string received = "function (r) { var p = JSON.parse(r); for (var k in p) s[k] = p[k]; if (s.EndCallback) s.EndCallback(s, {}); }";
             Page.ClientScript.RegisterStartupScript(GetType(), UniqueID,
                 "window['" + (ClientInstanceName ?? ClientID) + "'] = { EndCallback: " + endCallback + ", PerformCallback: function (arg) { var s = this;" +
-                " theForm.__theFormPostData = ''; theForm.__theFormPostCollection = []; theForm.WebForm_InitCallback(); " +
+                " __theFormPostData = ''; __theFormPostCollection = []; WebForm_InitCallback(); " +
                 Page.ClientScript.GetCallbackEventReference(this, "arg", received, "null") + "; } };", true);
         }
 
