@@ -44,9 +44,9 @@ public partial class Reports_PortfolioPerformanceFO_Beta : System.Web.UI.Page, S
         StringBuilder html = new StringBuilder(htmlheader(new string[] { "Client Name", "UCC" }, cols));
         foreach (DataRow dr in rows)
         {
-            html.Append(htmlrow(new string[] { dr["CLIENTNAME"].ToString(), dr["UCC"].ToString() }, dr, "", cols));
+            html.Append(htmlrow(new string[] { dr["CLIENTNAME"].ToString(), dr["UCC"].ToString() }, dr, "", cols, false));
         }
-        html.Append(htmlrow(new string[] { "Scrip Total", "" }, rows[rows.Length - 1], "MASTERPRODUCTID_", cols));
+        html.Append(htmlrow(new string[] { "Scrip Total", "" }, rows[rows.Length - 1], "MASTERPRODUCTID_", cols, true));
         display.InnerHtml = html.Append("</table>").ToString();
         DIVdisplayPERIOD.InnerHtml = htmlperiod();
     }
@@ -187,13 +187,13 @@ public partial class Reports_PortfolioPerformanceFO_Beta : System.Web.UI.Page, S
         StringBuilder html = new StringBuilder(htmlheader(new string[] { "Asset", "Instr. Type", "Expiry", "Strike" }, cols));
         for (int i = 0; i < rows.Length; i++)
         {
-            html.Append(htmlrow(new string[] { rows[i]["TICKERSYMBOL"].ToString(), rows[i]["SERIES"].ToString(), rows[i]["EXPIRY"].ToString(), rows[i]["STRIKEPRICE1"].ToString() }, rows[i], "", cols));
+            html.Append(htmlrow(new string[] { rows[i]["TICKERSYMBOL"].ToString(), rows[i]["SERIES"].ToString(), rows[i]["EXPIRY"].ToString(), rows[i]["STRIKEPRICE1"].ToString() }, rows[i], "", cols, false));
             if (i == rows.Length - 1 || rows[i]["MASTERPRODUCTID"].ToString() != rows[i + 1]["MASTERPRODUCTID"].ToString())
             {
-                html.Append(htmlrow(new string[] { "Asset Total :", "", "", "" }, rows[i], "MASTERPRODUCTID_", cols));
+                html.Append(htmlrow(new string[] { "Asset Total :", "", "", "" }, rows[i], "MASTERPRODUCTID_", cols, true));
             }
         }
-        html.Append(htmlrow(new string[] { "Client Total :", "", "", "" }, rows[rows.Length - 1], "CUSTOMERID_", cols));
+        html.Append(htmlrow(new string[] { "Client Total :", "", "", "" }, rows[rows.Length - 1], "CUSTOMERID_", cols, true));
         return html.Append("</table>").ToString();
     }
     /// <summary>
@@ -220,10 +220,10 @@ public partial class Reports_PortfolioPerformanceFO_Beta : System.Web.UI.Page, S
                     {
                         values[l] = rows[i][labelColumns[l]].ToString();
                     }
-                    html.Append(htmlrow(values, rows[i], prefix, cols));
+                    html.Append(htmlrow(values, rows[i], prefix, cols, false));
                 }
             }
-            html.Append(htmlrow(totalLabels, rows[0], "GROUP_", cols));
+            html.Append(htmlrow(totalLabels, rows[0], "GROUP_", cols, true));
         }
         display.InnerHtml = html.Append("</table>").ToString();
         DIVdisplayPERIOD.InnerHtml = htmlperiod();
@@ -301,11 +301,11 @@ public partial class Reports_PortfolioPerformanceFO_Beta : System.Web.UI.Page, S
     }
     /// <summary>
     /// One table row: the label cells, then each amount column read from prefix + source column
-    /// (blank where the row has no such column or it is null). Total rows (with a prefix) are bold.
+    /// (blank where the row has no such column or it is null). Total rows are bold.
     /// </summary>
-    private string htmlrow(string[] labels, DataRow dr, string prefix, ArrayList cols)
+    private string htmlrow(string[] labels, DataRow dr, string prefix, ArrayList cols, bool total)
     {
-        string html = prefix == "" ? "<tr>" : "<tr style='font-weight:bold'>";
+        string html = total ? "<tr style='font-weight:bold'>" : "<tr>";
         foreach (string label in labels)
         {
             html = html + "<td>" + label + "</td>";
