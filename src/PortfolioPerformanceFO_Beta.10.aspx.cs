@@ -177,15 +177,17 @@ public partial class Reports_PortfolioPerformanceFO_Beta : System.Web.UI.Page, S
 
     /// <summary>
     /// The client's rows within the group as one table: a row per contract, an "Asset Total :" row
-    /// after each asset's rows (the procedure keeps them together) and a "Client Total :" row.
+    /// after each asset's rows (the procedure keeps them together) and a "Client Total :" row. A
+    /// summary report has one row per client and no contracts: its table is the client's total.
     /// </summary>
     private string htmltable_clientdetail(string clientId, string groupId)
     {
         ds = (DataSet)ViewState["dataset"];
-        ArrayList cols = htmlcolumns(true);
+        bool detail = ds.Tables[0].Columns.Contains("TICKERSYMBOL");
+        ArrayList cols = htmlcolumns(detail);
         DataRow[] rows = ds.Tables[0].Select("CUSTOMERID='" + clientId + "' and GRPID='" + groupId + "'");
         StringBuilder html = new StringBuilder(htmlheader(new string[] { "Asset", "Instr. Type", "Expiry", "Strike" }, cols));
-        for (int i = 0; i < rows.Length; i++)
+        for (int i = 0; detail && i < rows.Length; i++)
         {
             html.Append(htmlrow(new string[] { rows[i]["TICKERSYMBOL"].ToString(), rows[i]["SERIES"].ToString(), rows[i]["EXPIRY"].ToString(), rows[i]["STRIKEPRICE1"].ToString() }, rows[i], "", cols, false));
             if (i == rows.Length - 1 || rows[i]["MASTERPRODUCTID"].ToString() != rows[i + 1]["MASTERPRODUCTID"].ToString())

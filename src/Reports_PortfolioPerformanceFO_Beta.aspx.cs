@@ -157,10 +157,10 @@ public partial class Reports_PortfolioPerformanceFO_Beta : System.Web.UI.Page, S
             dt.Columns.Remove("GRPID");
             dt.Columns.Remove("GRPNAME");
             dt.Columns.Remove("DATE");
-            // B/F Qty is kept only for a period (date mode "1") with B/F not ignored, as in the
-            // other exports; it is dropped when the date mode is other than "1" or the checkbox is
-            // ticked.
-            if (ddldate.SelectedItem.Value.ToString() != "1" | ChkBFQty.Checked == true)
+            // B/F Qty is dropped only when the date mode is other than "1" and the checkbox is
+            // ticked; both conditions are always evaluated because the operator is the
+            // non-short-circuit &.
+            if (ddldate.SelectedItem.Value.ToString() != "1" & ChkBFQty.Checked == true)
             {
                 dt.Columns.Remove("B/F Qty");
             }

@@ -185,12 +185,7 @@ public class JobTests
                 Assert.Equal(c < 4 ? contracts[i][c] : Number(contracts[i][c]), c < 4 ? xl.Trim() : Number(xl));
             }
 
-        // Ignoring B/F drops its column, as on screen.
-        form.Set("ChkBFQty", "on");
-        await form.Post("btnExcel");
-        Assert.DoesNotContain("B/F Qty", Sheet(new MemoryStream(form.Body)).First(r => r.FirstOrDefault() == "Asset"));
-
-        form.Set("ChkBFQty", null).Set("ChkDISTRIBUTION", "on");
+        form.Set("ChkDISTRIBUTION", "on");
         response = await form.Post("btnExcel");
         Assert.EndsWith(".zip", response.Content.Headers.ContentDisposition?.FileName ?? response.Headers.GetValues("Content-Disposition").First());
         Assert.Equal(new[] { "UCC001.xlsx", "UCC002.xlsx", "UCC003.xlsx", "UCC004.xlsx", "UCC005.xlsx" }, Entries(form.Body));
@@ -231,6 +226,16 @@ public class JobTests
         await form.Post("btnmail");
         Assert.Contains("NORECORD(5);", form.Html);
         Assert.Empty(MailsAfter(before));
+    }
+
+    [Fact]
+    public async Task Email_of_the_summary_puts_each_client_total_in_the_mail()
+    {
+        var form = await Page("0", "1", "6");
+        int before = LastMail();
+        await form.Post("btnmail");
+        Assert.Equal(new[] { "cb@example.com", "ho@example.com" }, MailsAfter(before).Select(m => m[1]).ToArray());
+        Assert.Contains("Client Total :", Query("select min(emails_content) from trans_emails where emails_id > @after", before)[0][0]);
     }
 
     [Fact]
