@@ -4,6 +4,7 @@
 # ./stop.sh stops what this started (by the process ids kept in .run/).
 set -euo pipefail
 cd "$(dirname "$0")"
+export PATH=$PATH:/usr/sbin:/sbin
 ROOT=$PWD RUN=$PWD/.run
 PGPORT=54329 TDSPORT=14330 FCGIPORT=9000 HTTPPORT=8080
 PGDATA=${TMPDIR:-/tmp}/pp-pgdata-$PGPORT
@@ -14,7 +15,8 @@ need=()
 command -v mono >/dev/null || need+=(mono-devel)
 command -v fastcgi-mono-server4 >/dev/null || need+=(mono-fastcgi-server4)
 command -v nginx >/dev/null || need+=(nginx)
-ls /usr/lib/postgresql/*/bin/initdb >/dev/null 2>&1 || need+=(postgresql)
+command -v curl >/dev/null || need+=(curl)
+{ ls /usr/lib/postgresql/*/bin/initdb && id postgres; } >/dev/null 2>&1 || need+=(postgresql)
 if [ ${#need[@]} -gt 0 ]; then
   apt-get update -qq
   DEBIAN_FRONTEND=noninteractive apt-get install -y -qq "${need[@]}" >/dev/null
