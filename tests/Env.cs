@@ -1,3 +1,6 @@
+// The tests share one started program and its database (settings, queued mails): one at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 // Where the started program listens (see start.sh); each can be set from the environment.
 public static class Env
 {
