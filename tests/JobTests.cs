@@ -246,7 +246,8 @@ public class JobTests
         await form.Post("BbtnExportMF");
         var names = Entries(form.Body);
         Assert.Equal(new[] { "UCC001", "UCC002", "UCC003", "UCC004", "UCC005" }, names.Select(n => n.Split('_')[0]).ToArray());
-        Assert.All(names, n => Assert.Matches("^UCC00\\d_FifoPortfolioPerformance.*\\.xlsx$", n));
+        // The names end with the database's time in SQL Server's style 113 less its colons and spaces.
+        Assert.All(names, n => Assert.Matches(@"^UCC00\d_FifoPortfolioPerformance\d\d[A-Z][a-z]{2}\d{4}\d{9}\.xlsx$", n));
     }
 
     [Fact]
@@ -287,6 +288,8 @@ public class JobTests
         }
         var trace = new DirectoryInfo(folder).GetFiles("[PerformanceReportFO_Test]*.txt").Where(f => f.LastWriteTime >= start).ToList();
         Assert.NotEmpty(trace);
-        Assert.Contains("PerformanceReportFO_Test", File.ReadAllText(trace[0].FullName));
+        var script = File.ReadAllText(trace[0].FullName);
+        Assert.StartsWith("exec [PerformanceReportFO_Test] @companyid='COR0000001', @segment='2', @fromdate='", script);
+        Assert.Contains("@grptype='BRANCH', @mtmcalbasis='0', @rpttype='0'", script);
     }
 }
