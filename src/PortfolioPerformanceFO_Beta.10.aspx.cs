@@ -112,6 +112,7 @@ public partial class Reports_PortfolioPerformanceFO_Beta : System.Web.UI.Page, S
             ddlbandforgroup();
             if (ddlrpttype.SelectedItem.Value.ToString().Trim() == "0")
             {
+                ddlbandforClient();
                 export_rpttypeclientwise_detail();
                 if (ChkDISTRIBUTION.Checked || chkOpenPosition.Checked)
                 {

@@ -189,6 +189,17 @@ public class JobTests
         response = await form.Post("btnExcel");
         Assert.EndsWith(".zip", response.Content.Headers.ContentDisposition?.FileName ?? response.Headers.GetValues("Content-Disposition").First());
         Assert.Equal(new[] { "UCC001.xlsx", "UCC002.xlsx", "UCC003.xlsx", "UCC004.xlsx", "UCC005.xlsx" }, Entries(form.Body));
+
+        form = await Page("0", "0", "3");
+        form.Set("chkOpenPosition", "on");
+        await form.Post("btnExcel");
+        var xlsx = new MemoryStream();
+        new ZipArchive(new MemoryStream(form.Body)).Entries.Single().Open().CopyTo(xlsx);
+        var open = Sheet(xlsx);
+        header = open.FindIndex(r => r.FirstOrDefault() == "Asset");
+        var carried = open.Skip(header + 1).Select(r => r.ElementAtOrDefault(open[header].IndexOf("C/F Qty")) ?? "").ToList();
+        Assert.NotEmpty(carried);
+        Assert.DoesNotContain("", carried);
     }
 
     [Fact]
