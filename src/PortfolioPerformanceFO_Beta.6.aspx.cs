@@ -701,20 +701,19 @@ public partial class Reports_PortfolioPerformanceFO_Beta : System.Web.UI.Page, S
             }
 
 
-            // The formatting arrays passed to the writer have 16 entries when Premium is shown and
-            // 15 when it is not. This is one fewer than the column count when B/F Qty or both MTM
-            // bases are present.
+            // The formatting arrays passed to the writer have 20 entries when Premium is shown and
+            // 19 when it is not: one per column when B/F Qty and both MTM bases are present.
             if (chknetpremium.Checked == true)
             {
                 #region"Excel Sheet formatting"
                 string[] Documentstrtype = {"V", "V", "V",
-                                 "N", "N", "N", "N", "N", "N", "N", "N", "N", "N", "N", "N","N"};
+                                 "N", "N", "N", "N", "N", "N", "N", "N", "N", "N", "N", "N","N", "N", "N", "N", "N"};
 
                 string[] Documentstrtypeprecison = {"150", "12", "12",
-                                    "18,4", "18,4", "18,4", "18,4", "18,4", "18,4","18,4","18,4", "18,4", "18,4", "18,4", "18,4", "18,4"};
+                                    "18,4", "18,4", "18,4", "18,4", "18,4", "18,4","18,4","18,4", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4"};
 
                 string[] Documentstrtypewidth = {"35", "12", "12", 
-                                 "12", "12", "12", "12", "12", "12","12","12", "12", "12","12","12","12"};
+                                 "12", "12", "12", "12", "12", "12","12","12", "12", "12","12","12","12", "12", "12", "12", "12"};
                 #endregion
 
                 // "2007" is passed to the shared writer as the spreadsheet format. Every file goes
@@ -730,13 +729,13 @@ public partial class Reports_PortfolioPerformanceFO_Beta : System.Web.UI.Page, S
                 {
                     #region"Excel Sheet formatting"
                     string[] Documentstrtype = {"V", "V", "V",
-                                 "N", "N", "N", "N", "N", "N","N", "N", "N","N","N","N"};
+                                 "N", "N", "N", "N", "N", "N","N", "N", "N","N","N","N", "N", "N", "N", "N"};
 
                     string[] Documentstrtypeprecison = {"150", "12", "12",
-                                    "18,4", "18,4", "18,4", "18,4", "18,4", "18,4","18,4","18,4", "18,4", "18,4", "18,4", "18,4"};
+                                    "18,4", "18,4", "18,4", "18,4", "18,4", "18,4","18,4","18,4", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4"};
 
                     string[] Documentstrtypewidth = {"35", "12", "12", 
-                                 "12", "12", "12", "12", "12", "12","12","12", "12", "12","12","12"};
+                                 "12", "12", "12", "12", "12", "12","12","12", "12", "12","12","12", "12", "12", "12", "12"};
                     #endregion
 
                     oGenericExcelExport.ExportToMultipleExcel(Documentstrtype, Documentstrtypeprecison, Documentstrtypewidth, targetTable, Server.MapPath(path), "2007", Filename, MYHeader);

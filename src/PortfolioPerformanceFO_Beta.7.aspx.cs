@@ -805,14 +805,13 @@ public partial class Reports_PortfolioPerformanceFO_Beta : System.Web.UI.Page, S
                         dnew.Rows.Add(dr11);
                     }
                 }
-                // These fixed format arrays have 16 entries with premium and 15 without. They do
-                // not take account of the B/F Qty or MTM-basis choices, so the exporter may get
-                // more or fewer formats than dnew has columns.
+                // These fixed format arrays have 20 entries with premium and 19 without: one per
+                // column of dnew when B/F Qty and both MTM bases are present.
                 if (chknetpremium.Checked)
                 {
-                    string[] strsch11 = { "V", "V", "V", "N", "N", "N", "N", "N", "N", "N", "N", "N", "N", "N", "N", "N" };
-                    string[] strsch21 = { "150", "12", "12", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4" };
-                    string[] strsch31 = { "35", "12", "12", "12", "12", "12", "12", "12", "12", "12", "12", "12", "12", "12", "12", "12" };
+                    string[] strsch11 = { "V", "V", "V", "N", "N", "N", "N", "N", "N", "N", "N", "N", "N", "N", "N", "N", "N", "N", "N", "N" };
+                    string[] strsch21 = { "150", "12", "12", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4" };
+                    string[] strsch31 = { "35", "12", "12", "12", "12", "12", "12", "12", "12", "12", "12", "12", "12", "12", "12", "12", "12", "12", "12", "12" };
 
                     // The file is written as Excel "2007", which is why the attachment path below
                     // ends in ".xlsx".
@@ -820,9 +819,9 @@ public partial class Reports_PortfolioPerformanceFO_Beta : System.Web.UI.Page, S
                 }
                 else if (!chknetpremium.Checked)
                 {
-                    string[] strsch12 = { "V", "V", "V", "N", "N", "N", "N", "N", "N", "N", "N", "N", "N", "N", "N" };
-                    string[] strsch22 = { "150", "12", "12", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4" };
-                    string[] strsch32 = { "35", "12", "12", "12", "12", "12", "12", "12", "12", "12", "12", "12", "12", "12", "12" };
+                    string[] strsch12 = { "V", "V", "V", "N", "N", "N", "N", "N", "N", "N", "N", "N", "N", "N", "N", "N", "N", "N", "N" };
+                    string[] strsch22 = { "150", "12", "12", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4" };
+                    string[] strsch32 = { "35", "12", "12", "12", "12", "12", "12", "12", "12", "12", "12", "12", "12", "12", "12", "12", "12", "12", "12" };
                     oGenericExcelExport.ExportToMultipleExcel(strsch12, strsch22, strsch32, dnew, Server.MapPath(FilePath), "2007", filename1, MYHeader, null);
                 }
 

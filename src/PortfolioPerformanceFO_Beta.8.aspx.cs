@@ -356,21 +356,22 @@ public partial class Reports_PortfolioPerformanceFO_Beta : System.Web.UI.Page, S
                     FinalResult.Rows.Add(dr2);
                 }
             }
-            // The layout passed to the exporter has seven entries when premium is shown and six
-            // when it is not. The earlier template lists are not passed. Column widths for the
-            // name and the amounts differ from that template: 150 and 18,4.
+            // The layout passed to the exporter has nine entries when premium is shown and eight
+            // when it is not, one per column when both MTM bases are shown. The earlier template
+            // lists are not passed. Column widths for the name and the amounts differ from that
+            // template: 150 and 18,4.
             if (chknetpremium.Checked == true)
             {
-                string[] newAlignment = { "V", "V", "N", "N", "N", "N", "N" };
-                string[] newFieldsWidth = { "150", "12", "18,4", "18,4", "18,4", "18,4", "18,4" };
-                string[] newHeaderwidth = { "35", "12", "12", "12", "12", "12", "12" };
+                string[] newAlignment = { "V", "V", "N", "N", "N", "N", "N", "N", "N" };
+                string[] newFieldsWidth = { "150", "12", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4" };
+                string[] newHeaderwidth = { "35", "12", "12", "12", "12", "12", "12", "12", "12" };
                 oGenericExcelExport.ExportToMultipleExcel(newAlignment, newFieldsWidth, newHeaderwidth, FinalResult, Server.MapPath(path), "2007", filename, MYHeader, null);
             }
             else if (chknetpremium.Checked == false)
             {
-                string[] AlignMENT1 = { "V", "V", "N", "N", "N", "N" };
-                string[] FieldsWidth1 = { "150", "12", "18,4", "18,4", "18,4", "18,4" };
-                string[] HeaderWidth1 = { "35", "12", "12", "12", "12", "12" };
+                string[] AlignMENT1 = { "V", "V", "N", "N", "N", "N", "N", "N" };
+                string[] FieldsWidth1 = { "150", "12", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4" };
+                string[] HeaderWidth1 = { "35", "12", "12", "12", "12", "12", "12", "12" };
                 oGenericExcelExport.ExportToMultipleExcel(AlignMENT1, FieldsWidth1, HeaderWidth1, FinalResult, Server.MapPath(path), "2007", filename, MYHeader, null);
             }
         }
