@@ -49,9 +49,9 @@ public partial class Reports_PortfolioPerformanceFO_Beta : System.Web.UI.Page, S
     string grpcode = string.Empty;
 
     /// <summary>
-    /// Zips every .xlsx in the FifoPortfolioPerformance export folder into one archive, deletes the
-    /// sheets once the archive is saved, and streams the archive to the browser. Files written by
-    /// other requests into the same folder at the same time go into this archive too.
+    /// Zips the sheets this page's exporter wrote into the FifoPortfolioPerformance export folder
+    /// into one archive, deletes them once the archive is saved, and streams the archive to the
+    /// browser. Files written by other requests into the same folder stay out of it.
     /// </summary>
     public void SingleExcelZipFile(string zipFileName)
     {
@@ -63,9 +63,9 @@ public partial class Reports_PortfolioPerformanceFO_Beta : System.Web.UI.Page, S
             using (Ionic.Zip.ZipFile zip = new Ionic.Zip.ZipFile())
             {
                 zip.CompressionLevel = Ionic.Zlib.CompressionLevel.BestCompression;
-                // Only .xlsx files are taken, so earlier .zip archives in the same folder are
-                // never added to a new one.
-                string[] files = Directory.GetFiles(zipdirec, "*.xlsx");
+                // Only the sheets written in this request are taken, so earlier .zip archives and
+                // other users' sheets in the same folder are never added to a new one.
+                string[] files = (string[])oGenericExcelExport.Files.ToArray(typeof(string));
                 zip.AddFiles(files, "");
                 // The archive is saved beside the sheets it holds. Its name is zipFileName plus
                 // ".zip".
@@ -458,14 +458,14 @@ public partial class Reports_PortfolioPerformanceFO_Beta : System.Web.UI.Page, S
                     }
                 } // End of group loop (c)
 
-                // The export uses these fixed lists, with 7 entries when Premium is checked and 6
-                // when it is not, rather than the lists trimmed above. With the "Both" basis the
-                // table has more columns than these lists cover.
+                // The export uses these fixed lists, with 9 entries when Premium is checked and 8
+                // when it is not, rather than the lists trimmed above: one per column with the
+                // "Both" basis.
                 if (chknetpremium.Checked)
                 {
-                    string[] myalign1 = new string[] { "V", "V", "N", "N", "N", "N", "N" };
-                    string[] decimalarr1 = new string[] { "150", "12", "18,4", "18,4", "18,4", "18,4", "18,4" };
-                    string[] columenwidth1 = new string[] { "35", "12", "12", "12", "12", "12", "12" };
+                    string[] myalign1 = new string[] { "V", "V", "N", "N", "N", "N", "N", "N", "N" };
+                    string[] decimalarr1 = new string[] { "150", "12", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4" };
+                    string[] columenwidth1 = new string[] { "35", "12", "12", "12", "12", "12", "12", "12", "12" };
 
                     // "2007" selects the .xlsx format, which matches the extension in
                     // DBAttachmentPath below.
@@ -473,9 +473,9 @@ public partial class Reports_PortfolioPerformanceFO_Beta : System.Web.UI.Page, S
                 }
                 else if (!chknetpremium.Checked)
                 {
-                    string[] myalign1 = new string[] { "V", "V", "N", "N", "N", "N" };
-                    string[] decimalarr1 = new string[] { "150", "12", "18,4", "18,4", "18,4", "18,4" };
-                    string[] columenwidth1 = new string[] { "35", "12", "12", "12", "12", "12" };
+                    string[] myalign1 = new string[] { "V", "V", "N", "N", "N", "N", "N", "N" };
+                    string[] decimalarr1 = new string[] { "150", "12", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4" };
+                    string[] columenwidth1 = new string[] { "35", "12", "12", "12", "12", "12", "12", "12" };
 
                     oGenericExcelExport.ExportToMultipleExcel(myalign1, decimalarr1, columenwidth1, dt, Server.MapPath(path), "2007", fileName, MYHeader, null);
                 }

@@ -9,6 +9,9 @@ namespace BusinessLogicLayer
 {
     public class GenericExcelExport
     {
+        // The files this exporter has written, each once, in order.
+        public readonly ArrayList Files = new ArrayList();
+
         // Writes <folder><fileName>.xlsx: the header lines, the column names, the rows, the footer lines.
         // Kind "N" cells (text such as "1,234.50") become numbers with the decimals after the comma of
         // their precision ("18,2"); columns past the format lists stay plain.
@@ -48,6 +51,8 @@ namespace BusinessLogicLayer
                     foreach (string line in footer)
                         sheet.Cells[++row, 1].Value = line;
                 package.SaveAs(new FileInfo(folder + fileName + ".xlsx"));
+                if (!Files.Contains(folder + fileName + ".xlsx"))
+                    Files.Add(folder + fileName + ".xlsx");
             }
         }
     }
