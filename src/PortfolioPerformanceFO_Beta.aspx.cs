@@ -1069,8 +1069,8 @@ public partial class Reports_PortfolioPerformanceFO_Beta : System.Web.UI.Page, S
     /// <summary>
     /// Keeps only digits, commas and spaces from a client-posted id list, so the value can be
     /// inserted into an IN (...) clause as numbers. For example, "12, 7x;--" gives "12, 7". A null
-    /// input stays null. An input with no kept characters gives an empty string, which produces
-    /// "in()".
+    /// input stays null. An input with no kept characters gives "null", so "in(null)" matches
+    /// nothing.
     /// </summary>
     private string fn_IdList(string value)
     {
@@ -1086,7 +1086,7 @@ public partial class Reports_PortfolioPerformanceFO_Beta : System.Web.UI.Page, S
                 idList.Append(ch);
             }
         }
-        return idList.ToString();
+        return idList.Length > 0 ? idList.ToString() : "null";
     }
     /// <summary>
     /// Builds the quoted, comma-separated list of client ids ('CL...') for the chosen scope. The
@@ -1279,9 +1279,9 @@ public partial class Reports_PortfolioPerformanceFO_Beta : System.Web.UI.Page, S
             }
         }
 
-        // When no client matched, the hidden field is left unchanged rather than cleared. Any
-        // earlier value stays in place.
-        if (strclient != null)
+        // With the all or POA scope the hidden field takes the list found, empty when no client
+        // matched; with selected clients it keeps the picker's ids.
+        if (strclient != null || rdbClientALL.Checked == true || radPOAClient.Checked == true)
         {
             this.HiddenField_Client.Value = strclient;
         }
