@@ -77,7 +77,7 @@ public partial class Reports_PortfolioPerformanceFO_Beta : System.Web.UI.Page, S
             fieldsValFormat.RemoveAt(5 - etype);
             fieldsMergeAlign.RemoveAt(5 - etype);
             colsWidth.RemoveAt(5 - etype);
-            etype = 2;
+            etype = etype + 1;
         }
         else if (ddlmtmcalbasis.SelectedItem.Value.ToString() == "2")
         {
@@ -85,7 +85,7 @@ public partial class Reports_PortfolioPerformanceFO_Beta : System.Web.UI.Page, S
             fieldsValFormat.RemoveAt(4 - etype);
             fieldsMergeAlign.RemoveAt(4 - etype);
             colsWidth.RemoveAt(4 - etype);
-            etype = 2;
+            etype = etype + 1;
         }
         else
         {
@@ -127,7 +127,7 @@ public partial class Reports_PortfolioPerformanceFO_Beta : System.Web.UI.Page, S
                 // clients.
                 DataRow r1 = dtFinal.NewRow();
                 r1["Client Name"] = ddlGroup.SelectedItem.Text.ToString().Trim() + " Name:" + cmbgroup.Items[i1].Text.ToString().Trim();
-                r1["UCC"] = "Test";                
+                r1["UCC"] = "";
                 dtFinal.Rows.Add(r1);
             }
             DataView dv1 = new DataView();

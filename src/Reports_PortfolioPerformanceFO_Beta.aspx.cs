@@ -52,6 +52,8 @@ public partial class Reports_PortfolioPerformanceFO_Beta : System.Web.UI.Page, S
             dt.Columns.Add("Sell Qty", System.Type.GetType("System.String"));
             dt.Columns.Add("Sell Avg", System.Type.GetType("System.String"));
             dt.Columns.Add("Booked P/L", System.Type.GetType("System.String"));
+            // The source's "Premium" column moves here, after Booked P/L.
+            dt.Columns["Premium"].SetOrdinal(dt.Columns.Count - 1);
             dt.Columns.Add("C/F Qty", System.Type.GetType("System.String"));
             dt.Columns.Add("Avg.Cost (Residual)", System.Type.GetType("System.String"));
             dt.Columns.Add("Close Price (Instr)", System.Type.GetType("System.String"));
@@ -78,7 +80,7 @@ public partial class Reports_PortfolioPerformanceFO_Beta : System.Web.UI.Page, S
                 newdr["Booked P/L"] = dr["BOOKEDPL"];
                 // "Premium" is not added in the list above, so this assignment relies on the
                 // copied source schema already holding a "Premium" column; it is the one source
-                // column kept under its own name.
+                // column kept under its own name, moved after Booked P/L.
                 newdr["Premium"] = dr["Premium"];
                 newdr["C/F Qty"] = dr["CFQTY"];
                 newdr["Avg.Cost (Residual)"] = dr["AVGCOSTRESEDUAL"];
