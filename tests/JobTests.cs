@@ -53,6 +53,28 @@ public class JobTests
         }).ToList();
     }
 
+    // The text cells (references) past the first three columns below the column headers: figures
+    // the sheet holds as text and not as numbers.
+    static List<string> TextFigures(Stream xlsx)
+    {
+        var copy = new MemoryStream();
+        xlsx.CopyTo(copy);
+        using var zip = new ZipArchive(copy);
+        XNamespace x = "http://schemas.openxmlformats.org/spreadsheetml/2006/main";
+        return XDocument.Load(zip.GetEntry("xl/worksheets/sheet1.xml").Open()).Descendants(x + "row")
+            .SkipWhile(r => r.Elements(x + "c").Count() < 2).Skip(1).SelectMany(r => r.Elements(x + "c"))
+            .Where(c => c.Attribute("t") != null && Regex.IsMatch((string)c.Attribute("r"), "^[D-Z][0-9]"))
+            .Select(c => (string)c.Attribute("r")).ToList();
+    }
+
+    // A path under the started program's site folder.
+    static string SiteFile(params string[] parts)
+    {
+        var root = new DirectoryInfo(AppContext.BaseDirectory);
+        while (!File.Exists(Path.Combine(root.FullName, "PortfolioPerformanceFO.csproj"))) root = root.Parent;
+        return Path.Combine(new[] { root.FullName, "site" }.Concat(parts).ToArray());
+    }
+
     static string Number(string text) =>
         text == "" ? "" : decimal.Parse(text, NumberStyles.Number, CultureInfo.InvariantCulture).ToString("0.00", CultureInfo.InvariantCulture);
 
@@ -166,6 +188,18 @@ public class JobTests
     }
 
     [Fact]
+    public async Task Show_of_a_scope_with_no_clients_finds_no_records_after_a_run_that_had_some()
+    {
+        var form = await Page("0", "0");
+        await form.Post("btnshow");
+        Assert.Contains("Client Total :", form.Html);
+        // POA clients of City Branch: none (the only POA client is at Head Office).
+        form.Set("client", "radPOAClient").Set("branch", "rdbranchSelected").Set("HiddenField_Branch", "2");
+        await form.Post("btnshow");
+        Assert.Contains("NORECORD(1);", form.Html);
+    }
+
+    [Fact]
     public async Task Excel_client_detail_downloads_the_screen_rows_and_with_distribution_a_file_per_client()
     {
         var form = await Page("0", "0");
@@ -185,21 +219,39 @@ public class JobTests
                 Assert.Equal(c < 4 ? contracts[i][c] : Number(contracts[i][c]), c < 4 ? xl.Trim() : Number(xl));
             }
 
+        // A sheet that another user's export is writing into the same folder stays out of this zip.
+        var other = SiteFile("ExportFiles", "FifoPortfolioPerformance", "OtherUser.xlsx");
+        File.WriteAllText(other, "");
         form.Set("ChkDISTRIBUTION", "on");
         response = await form.Post("btnExcel");
+        Assert.True(File.Exists(other));
+        File.Delete(other);
         Assert.EndsWith(".zip", response.Content.Headers.ContentDisposition?.FileName ?? response.Headers.GetValues("Content-Disposition").First());
         Assert.Equal(new[] { "UCC001.xlsx", "UCC002.xlsx", "UCC003.xlsx", "UCC004.xlsx", "UCC005.xlsx" }, Entries(form.Body));
 
         form = await Page("0", "0", "3");
-        form.Set("chkOpenPosition", "on");
+        form.Set("chkOpenPosition", "on").Set("chknetpremium", "on");
         await form.Post("btnExcel");
         var xlsx = new MemoryStream();
         new ZipArchive(new MemoryStream(form.Body)).Entries.Single().Open().CopyTo(xlsx);
         var open = Sheet(xlsx);
         header = open.FindIndex(r => r.FirstOrDefault() == "Asset");
+        Assert.Equal(new[] { "Asset", "Instr. Type", "Expiry", "Strike", "C/F Qty" }, open[header]);
         var carried = open.Skip(header + 1).Select(r => r.ElementAtOrDefault(open[header].IndexOf("C/F Qty")) ?? "").ToList();
         Assert.NotEmpty(carried);
         Assert.DoesNotContain("", carried);
+    }
+
+    [Fact]
+    public async Task Excel_client_summary_titles_each_group_without_a_client_code()
+    {
+        var form = await Page("0", "1", "3");
+        await form.Post("btnExcel");
+        var sheet = Sheet(new MemoryStream(form.Body));
+        var header = sheet.First(r => r.FirstOrDefault() == "Client Name");
+        var title = sheet.First(r => r.FirstOrDefault() == "Branch Name:Head Office");
+        Assert.Equal("", title.ElementAtOrDefault(header.IndexOf("UCC")) ?? "");
+        Assert.Equal("UCC001", sheet.First(r => r.FirstOrDefault() == "Amit Sharma")[header.IndexOf("UCC")]);
     }
 
     [Fact]
@@ -259,6 +311,14 @@ public class JobTests
         Assert.Equal(new[] { "UCC001", "UCC002", "UCC003", "UCC004", "UCC005" }, names.Select(n => n.Split('_')[0]).ToArray());
         // The names end with the database's time in SQL Server's style 113 less its colons and spaces.
         Assert.All(names, n => Assert.Matches(@"^UCC00\d_FifoPortfolioPerformance\d\d[A-Z][a-z]{2}\d{4}\d{9}\.xlsx$", n));
+        // With B/F shown and both MTM bases (the defaults) every figure column is a number, in the
+        // detail files and in the summary ones.
+        Assert.All(new ZipArchive(new MemoryStream(form.Body)).Entries, e => Assert.Empty(TextFigures(e.Open())));
+        form = await Page("0", "1", "4");
+        await form.Callback("GnrcCallBackPanel", "0");
+        await form.Post("BbtnExportMF");
+        Assert.Equal(5, Entries(form.Body).Length);
+        Assert.All(new ZipArchive(new MemoryStream(form.Body)).Entries, e => Assert.Empty(TextFigures(e.Open())));
     }
 
     [Fact]
@@ -271,6 +331,15 @@ public class JobTests
         var mails = MailsAfter(before);
         Assert.Equal(new[] { "amit.cc@example.com", "amit@example.com", "neha@example.com", "priya@example.com" }, mails.Select(m => m[1]).ToArray());
         Assert.All(mails, m => Assert.Matches(@"FifoPortfolioPerformance.Mail.UCC00\d_FifoPortfolioPerformance.*\.xlsx$", m[2]));
+        // Every figure column of the attached sheets, summary and detail, is a number.
+        Assert.All(mails, m => Assert.Empty(TextFigures(File.OpenRead(SiteFile(m[2].Split('\\'))))));
+        form = await Page("0", "0", "7");
+        await form.Callback("GnrcCallBackPanel", "1");
+        before = LastMail();
+        await form.Post("EbtnSendEmail");
+        mails = MailsAfter(before);
+        Assert.NotEmpty(mails);
+        Assert.All(mails, m => Assert.Empty(TextFigures(File.OpenRead(SiteFile(m[2].Split('\\'))))));
     }
 
     [Fact]
@@ -283,9 +352,7 @@ public class JobTests
     [Fact]
     public async Task Debug_state_1_writes_the_procedure_call_to_a_trace_file()
     {
-        var root = new DirectoryInfo(AppContext.BaseDirectory);
-        while (!File.Exists(Path.Combine(root.FullName, "PortfolioPerformanceFO.csproj"))) root = root.Parent;
-        var folder = Path.Combine(root.FullName, "site", "ExportFiles", "ServerDebugging");
+        var folder = SiteFile("ExportFiles", "ServerDebugging");
         var start = DateTime.Now.AddSeconds(-2);
         Query("update config_globalsettings set gs_value = 1 where gs_segmentid = 2 and gs_key = 'GS_DEBUGSTATE'");
         try
