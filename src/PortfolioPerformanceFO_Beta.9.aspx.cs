@@ -55,7 +55,6 @@ public partial class Reports_PortfolioPerformanceFO_Beta : System.Web.UI.Page, S
     /// </summary>
     public void SingleExcelZipFile(string zipFileName)
     {
-        string zipdirec = HttpContext.Current.Server.MapPath("../ExportFiles/FifoPortfolioPerformance/");
         string savedirec = HttpContext.Current.Server.MapPath("../ExportFiles/FifoPortfolioPerformance/");
         ViewState["filespath"] = Server.MapPath("../ExportFiles/FifoPortfolioPerformance/");
         try

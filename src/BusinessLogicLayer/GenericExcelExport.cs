@@ -50,9 +50,10 @@ namespace BusinessLogicLayer
                 if (footer != null)
                     foreach (string line in footer)
                         sheet.Cells[++row, 1].Value = line;
-                package.SaveAs(new FileInfo(folder + fileName + ".xlsx"));
-                if (!Files.Contains(folder + fileName + ".xlsx"))
-                    Files.Add(folder + fileName + ".xlsx");
+                string file = folder + fileName + ".xlsx";
+                package.SaveAs(new FileInfo(file));
+                if (!Files.Contains(file))
+                    Files.Add(file);
             }
         }
     }
