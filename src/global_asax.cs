@@ -4,7 +4,7 @@ namespace ASP
 {
     /// <summary>
     /// The application class that the page's ApplicationInstance property names. The site has no
-    /// Global.asax: the jobs need no application events.
+    /// Global.asax: the page needs no application events.
     /// </summary>
     public class global_asax : HttpApplication
     {
