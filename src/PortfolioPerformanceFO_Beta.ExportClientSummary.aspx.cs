@@ -36,7 +36,7 @@ public partial class Reports_PortfolioPerformanceFO_Beta : System.Web.UI.Page, S
         DataTable dtFinal = new DataTable();
 
         dtFinal.Clear();
-        int etype = 0;
+        int removedCount = 0;
 
         // The nine entries map to the widest layout: name, UCC, booked, premium, MTM instr, MTM
         // asset, total instr, total asset, exposure. "V" and "N" are the value formats used by the
@@ -61,31 +61,31 @@ public partial class Reports_PortfolioPerformanceFO_Beta : System.Web.UI.Page, S
         }
         else
         {
-            // Removing index 3 moves every later entry down by one, so etype records the shift
+            // Removing index 3 moves every later entry down by one, so removedCount records the shift
             // before the later RemoveAt calls.
             fieldsValFormat.RemoveAt(3);
             fieldsMergeAlign.RemoveAt(3);
             colsWidth.RemoveAt(3);
-            etype = 1;
+            removedCount = 1;
         }
         if (ddlmtmcalbasis.SelectedItem.Value.ToString() == "1")
         {
             dtFinal.Columns.Add(new DataColumn("MTM (Instr.Close)", System.Type.GetType("System.String")));
-            // The index subtracts etype to reach the entry after any earlier removals. The full
+            // The index subtracts removedCount to reach the entry after any earlier removals. The full
             // arrays are never trimmed and are still passed to the distribution export alongside
             // these lists.
-            fieldsValFormat.RemoveAt(5 - etype);
-            fieldsMergeAlign.RemoveAt(5 - etype);
-            colsWidth.RemoveAt(5 - etype);
-            etype = etype + 1;
+            fieldsValFormat.RemoveAt(5 - removedCount);
+            fieldsMergeAlign.RemoveAt(5 - removedCount);
+            colsWidth.RemoveAt(5 - removedCount);
+            removedCount = removedCount + 1;
         }
         else if (ddlmtmcalbasis.SelectedItem.Value.ToString() == "2")
         {
             dtFinal.Columns.Add(new DataColumn("MTM (Asset.Close)", System.Type.GetType("System.String")));
-            fieldsValFormat.RemoveAt(4 - etype);
-            fieldsMergeAlign.RemoveAt(4 - etype);
-            colsWidth.RemoveAt(4 - etype);
-            etype = etype + 1;
+            fieldsValFormat.RemoveAt(4 - removedCount);
+            fieldsMergeAlign.RemoveAt(4 - removedCount);
+            colsWidth.RemoveAt(4 - removedCount);
+            removedCount = removedCount + 1;
         }
         else
         {
@@ -95,18 +95,18 @@ public partial class Reports_PortfolioPerformanceFO_Beta : System.Web.UI.Page, S
         if (ddlmtmcalbasis.SelectedItem.Value.ToString() == "1")
         {
             dtFinal.Columns.Add(new DataColumn("Total P/L (Instr.Close)", System.Type.GetType("System.String")));
-            fieldsValFormat.RemoveAt(7 - etype);
-            fieldsMergeAlign.RemoveAt(7 - etype);
-            colsWidth.RemoveAt(7 - etype);
-            etype = 3;
+            fieldsValFormat.RemoveAt(7 - removedCount);
+            fieldsMergeAlign.RemoveAt(7 - removedCount);
+            colsWidth.RemoveAt(7 - removedCount);
+            removedCount = 3;
         }
         else if (ddlmtmcalbasis.SelectedItem.Value.ToString() == "2")
         {
             dtFinal.Columns.Add(new DataColumn("Total P/L (Asset.Close)", System.Type.GetType("System.String")));
-            fieldsValFormat.RemoveAt(6 - etype);
-            fieldsMergeAlign.RemoveAt(6 - etype);
-            colsWidth.RemoveAt(6 - etype);
-            etype = 3;
+            fieldsValFormat.RemoveAt(6 - removedCount);
+            fieldsMergeAlign.RemoveAt(6 - removedCount);
+            colsWidth.RemoveAt(6 - removedCount);
+            removedCount = 3;
 
         }
         else

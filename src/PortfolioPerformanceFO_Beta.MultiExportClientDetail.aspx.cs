@@ -117,7 +117,7 @@ public partial class Reports_PortfolioPerformanceFO_Beta : System.Web.UI.Page, S
             }
 
             #region"creating Table"
-            int tempv = 0;
+            int removedCount = 0;
             System.Data.DataTable targetTable = new DataTable();
             targetTable.Clear();
 
@@ -145,7 +145,7 @@ public partial class Reports_PortfolioPerformanceFO_Beta : System.Web.UI.Page, S
             targetTable.Columns.Add("Strike", System.Type.GetType("System.String"));
 
             // B/F Qty is added only for a period report with B/F not suppressed. Otherwise its
-            // spec at position 4 is removed and tempv becomes 1.
+            // spec at position 4 is removed and removedCount becomes 1.
             if (ddldate.SelectedItem.Value.ToString() == "1" && ChkBFQty.Checked == false)
                 targetTable.Columns.Add("B/F Qty", System.Type.GetType("System.String"));
             else
@@ -153,9 +153,9 @@ public partial class Reports_PortfolioPerformanceFO_Beta : System.Web.UI.Page, S
                 alstrDataType.RemoveAt(4);
                 alstrPrecison.RemoveAt(4);
                 alstrWidth.RemoveAt(4);
-                // tempv is the offset taken off the fixed positions below, because each earlier
+                // removedCount is the offset taken off the fixed positions below, because each earlier
                 // removal has already shifted later entries left.
-                tempv = 1;
+                removedCount = 1;
             }
 
 
@@ -170,12 +170,12 @@ public partial class Reports_PortfolioPerformanceFO_Beta : System.Web.UI.Page, S
                 targetTable.Columns.Add("Premium", System.Type.GetType("System.String"));
            else
             {
-                // Premium's spec is at position 8 in the full list, adjusted by tempv. Example:
-                // with B/F dropped (tempv 1), it is removed at position 7.
-                alstrDataType.RemoveAt(8-tempv);
-                alstrPrecison.RemoveAt(8-tempv);
-                alstrWidth.RemoveAt(8-tempv);
-                tempv = 2;
+                // Premium's spec is at position 8 in the full list, adjusted by removedCount. Example:
+                // with B/F dropped (removedCount 1), it is removed at position 7.
+                alstrDataType.RemoveAt(8-removedCount);
+                alstrPrecison.RemoveAt(8-removedCount);
+                alstrWidth.RemoveAt(8-removedCount);
+                removedCount = 2;
             }
 
 
@@ -188,21 +188,21 @@ public partial class Reports_PortfolioPerformanceFO_Beta : System.Web.UI.Page, S
             if (ddlmtmcalbasis.SelectedItem.Value.ToString() == "1")
             {
                 targetTable.Columns.Add("Close Price (Instrmnt)", System.Type.GetType("System.String"));
-                // In basis "1" the asset close spec at 12 minus tempv is removed. Example: with
-                // B/F dropped and Premium kept (tempv 1), that is position 11.
-                alstrDataType.RemoveAt(12 - tempv);
-                alstrPrecison.RemoveAt(12 - tempv);
-                alstrWidth.RemoveAt(12 - tempv);
-                tempv = 3;
+                // In basis "1" the asset close spec at 12 minus removedCount is removed. Example: with
+                // B/F dropped and Premium kept (removedCount 1), that is position 11.
+                alstrDataType.RemoveAt(12 - removedCount);
+                alstrPrecison.RemoveAt(12 - removedCount);
+                alstrWidth.RemoveAt(12 - removedCount);
+                removedCount = 3;
             }
             else if (ddlmtmcalbasis.SelectedItem.Value.ToString() == "2")
             {
                 targetTable.Columns.Add("Close Price (Asset)", System.Type.GetType("System.String"));
-                // In basis "2" the instrument close spec at 11 minus tempv is removed instead.
-                alstrDataType.RemoveAt(11 - tempv);
-                alstrPrecison.RemoveAt(11 - tempv);
-                alstrWidth.RemoveAt(11 - tempv);
-                tempv = 3;
+                // In basis "2" the instrument close spec at 11 minus removedCount is removed instead.
+                alstrDataType.RemoveAt(11 - removedCount);
+                alstrPrecison.RemoveAt(11 - removedCount);
+                alstrWidth.RemoveAt(11 - removedCount);
+                removedCount = 3;
             }
             else
             {
@@ -215,18 +215,18 @@ public partial class Reports_PortfolioPerformanceFO_Beta : System.Web.UI.Page, S
             if (ddlmtmcalbasis.SelectedItem.Value.ToString() == "1")
             {
                 targetTable.Columns.Add("MTM (Instr.Close)", System.Type.GetType("System.String"));
-                alstrDataType.RemoveAt(14 - tempv);
-                alstrPrecison.RemoveAt(14 - tempv);
-                alstrWidth.RemoveAt(14 - tempv);
-                tempv = 4;
+                alstrDataType.RemoveAt(14 - removedCount);
+                alstrPrecison.RemoveAt(14 - removedCount);
+                alstrWidth.RemoveAt(14 - removedCount);
+                removedCount = 4;
             }
             else if (ddlmtmcalbasis.SelectedItem.Value.ToString() == "2")
             {
                 targetTable.Columns.Add("MTM (Asset.Close)", System.Type.GetType("System.String"));
-                alstrDataType.RemoveAt(13 - tempv);
-                alstrPrecison.RemoveAt(13 - tempv);
-                alstrWidth.RemoveAt(13 - tempv);
-                tempv = 4;
+                alstrDataType.RemoveAt(13 - removedCount);
+                alstrPrecison.RemoveAt(13 - removedCount);
+                alstrWidth.RemoveAt(13 - removedCount);
+                removedCount = 4;
             }
             else
             {
@@ -238,18 +238,18 @@ public partial class Reports_PortfolioPerformanceFO_Beta : System.Web.UI.Page, S
             if (ddlmtmcalbasis.SelectedItem.Value.ToString() == "1")
             {
                 targetTable.Columns.Add("Total P/L (Instr.Close)", System.Type.GetType("System.String"));
-                alstrDataType.RemoveAt(16 - tempv);
-                alstrPrecison.RemoveAt(16 - tempv);
-                alstrWidth.RemoveAt(16 - tempv);
-                tempv = 5;
+                alstrDataType.RemoveAt(16 - removedCount);
+                alstrPrecison.RemoveAt(16 - removedCount);
+                alstrWidth.RemoveAt(16 - removedCount);
+                removedCount = 5;
             }
             else if (ddlmtmcalbasis.SelectedItem.Value.ToString() == "2")
             {
                 targetTable.Columns.Add("Total P/L (Asset.Close)", System.Type.GetType("System.String"));
-                alstrDataType.RemoveAt(15 - tempv);
-                alstrPrecison.RemoveAt(15 - tempv);
-                alstrWidth.RemoveAt(15 - tempv);
-                tempv = 5;
+                alstrDataType.RemoveAt(15 - removedCount);
+                alstrPrecison.RemoveAt(15 - removedCount);
+                alstrWidth.RemoveAt(15 - removedCount);
+                removedCount = 5;
             }
             else
             {

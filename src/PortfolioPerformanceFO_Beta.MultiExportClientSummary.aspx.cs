@@ -103,7 +103,7 @@ public partial class Reports_PortfolioPerformanceFO_Beta : System.Web.UI.Page, S
             }
 
             DataTable FinalResult = new DataTable();
-            int CheckPremiumDelNull = 0;
+            int removedCount = 0;
             FinalResult.Clear();
             // Layout template for the widest case: name, UCC, booked P/L, premium, MTM by
             // instrument close, MTM by asset close, total P/L by instrument close, total P/L by
@@ -123,7 +123,7 @@ public partial class Reports_PortfolioPerformanceFO_Beta : System.Web.UI.Page, S
             {
                 FinalResult.Columns.Add("Premium", System.Type.GetType("System.String"));
             }
-            // CheckPremiumDelNull counts how many template entries have already been removed,
+            // removedCount counts how many template entries have already been removed,
             // because each removal shifts the later indexes left. For example, with premium off
             // and basis "1": index 3 is removed (count 1), then MTM asset close at 5 - 1 = 4, then
             // total asset close at 7 - 2 = 5. Each time the remaining instrument-close column is
@@ -133,7 +133,7 @@ public partial class Reports_PortfolioPerformanceFO_Beta : System.Web.UI.Page, S
                 alAlign.RemoveAt(3);
                 alFieldsWidth.RemoveAt(3);
                 alHeaderWidth.RemoveAt(3);
-                CheckPremiumDelNull = 1;
+                removedCount = 1;
             }
             // Basis "1" keeps only instrument-close values and basis "2" keeps only asset-close
             // values. Any other value adds both columns. The same three-way test decides which
@@ -141,18 +141,18 @@ public partial class Reports_PortfolioPerformanceFO_Beta : System.Web.UI.Page, S
             if (ddlmtmcalbasis.SelectedItem.Value.ToString() == "1")
             {
                 FinalResult.Columns.Add("MTM (Instr.Close)", System.Type.GetType("System.String"));
-                alAlign.RemoveAt(5 - CheckPremiumDelNull);
-                alFieldsWidth.RemoveAt(5 - CheckPremiumDelNull);
-                alHeaderWidth.RemoveAt(5 - CheckPremiumDelNull);
-                CheckPremiumDelNull = 2;
+                alAlign.RemoveAt(5 - removedCount);
+                alFieldsWidth.RemoveAt(5 - removedCount);
+                alHeaderWidth.RemoveAt(5 - removedCount);
+                removedCount = 2;
             }
             else if (ddlmtmcalbasis.SelectedItem.Value.ToString() == "2")
             {
                 FinalResult.Columns.Add("MTM (Asset.Close)", System.Type.GetType("System.String"));
-                alAlign.RemoveAt(4 - CheckPremiumDelNull);
-                alFieldsWidth.RemoveAt(4 - CheckPremiumDelNull);
-                alHeaderWidth.RemoveAt(4 - CheckPremiumDelNull);
-                CheckPremiumDelNull = 2;
+                alAlign.RemoveAt(4 - removedCount);
+                alFieldsWidth.RemoveAt(4 - removedCount);
+                alHeaderWidth.RemoveAt(4 - removedCount);
+                removedCount = 2;
             }
             else
             {
@@ -162,18 +162,18 @@ public partial class Reports_PortfolioPerformanceFO_Beta : System.Web.UI.Page, S
             if (ddlmtmcalbasis.SelectedItem.Value.ToString() == "1")
             {
                 FinalResult.Columns.Add("Total P/L (Instr.Close)", System.Type.GetType("System.String"));
-                alAlign.RemoveAt(7 - CheckPremiumDelNull);
-                alFieldsWidth.RemoveAt(7 - CheckPremiumDelNull);
-                alHeaderWidth.RemoveAt(7 - CheckPremiumDelNull);
-                CheckPremiumDelNull = 3;
+                alAlign.RemoveAt(7 - removedCount);
+                alFieldsWidth.RemoveAt(7 - removedCount);
+                alHeaderWidth.RemoveAt(7 - removedCount);
+                removedCount = 3;
             }
             else if (ddlmtmcalbasis.SelectedItem.Value.ToString() == "2")
             {
                 FinalResult.Columns.Add("Total P/L (Asset.Close)", System.Type.GetType("System.String"));
-                alAlign.RemoveAt(6 - CheckPremiumDelNull);
-                alFieldsWidth.RemoveAt(6 - CheckPremiumDelNull);
-                alHeaderWidth.RemoveAt(6 - CheckPremiumDelNull);
-                CheckPremiumDelNull = 3;
+                alAlign.RemoveAt(6 - removedCount);
+                alFieldsWidth.RemoveAt(6 - removedCount);
+                alHeaderWidth.RemoveAt(6 - removedCount);
+                removedCount = 3;
             }
             else
             {

@@ -165,20 +165,20 @@ public partial class Reports_PortfolioPerformanceFO_Beta : System.Web.UI.Page, S
                     cmbgroup.DataBind();
                 }
 
-                // extracol counts how many entries have been removed from the 18-slot format lists
+                // removedCount counts how many entries have been removed from the 18-slot format lists
                 // so far, so each later RemoveAt index is shifted back to the right slot. For
                 // example, with B/F Qty hidden and no premium, the close-price removal at 12
                 // becomes index 10. The lists are rebuilt for each table, but the export further
                 // on uses its own fixed arrays, not these.
-                int extracol = 0;
+                int removedCount = 0;
                 DataTable dnew = new DataTable();
                 dnew.Clear();
-                string[] strsch = { "V", "V", "V", "N", "N", "N", "N", "N", "N", "N", "N", "N", "N", "N", "N", "N", "N", "N" };
-                ArrayList al = new ArrayList(strsch);
-                string[] strsch1 = { "40", "40", "40", "18,2", "18,2", "18,2", "18,2", "18,2", "18,2", "18,2", "18,2", "18,2", "18,2", "18,2", "18,2", "18,2", "18,2", "18,2" };
-                ArrayList alfor1 = new ArrayList(strsch1);
-                string[] strsch2 = { "30", "10", "12", "15", "15", "15", "15", "15", "15", "15", "15", "15", "15", "15", "15", "15", "15", "15" };
-                ArrayList alfor2 = new ArrayList(strsch2);
+                string[] strDataType = { "V", "V", "V", "N", "N", "N", "N", "N", "N", "N", "N", "N", "N", "N", "N", "N", "N", "N" };
+                ArrayList alstrDataType = new ArrayList(strDataType);
+                string[] strPrecison = { "40", "40", "40", "18,2", "18,2", "18,2", "18,2", "18,2", "18,2", "18,2", "18,2", "18,2", "18,2", "18,2", "18,2", "18,2", "18,2", "18,2" };
+                ArrayList alstrPrecison = new ArrayList(strPrecison);
+                string[] strWidth = { "30", "10", "12", "15", "15", "15", "15", "15", "15", "15", "15", "15", "15", "15", "15", "15", "15", "15" };
+                ArrayList alstrWidth = new ArrayList(strWidth);
                 dnew.Columns.Add("Asset", System.Type.GetType("System.String"));
                 dnew.Columns.Add("Instr. Type", System.Type.GetType("System.String"));
                 dnew.Columns.Add("Expiry", System.Type.GetType("System.String"));
@@ -194,10 +194,10 @@ public partial class Reports_PortfolioPerformanceFO_Beta : System.Web.UI.Page, S
 
                 else
                 {
-                    al.RemoveAt(4);
-                    alfor1.RemoveAt(4);
-                    alfor2.RemoveAt(4);
-                    extracol = 1;
+                    alstrDataType.RemoveAt(4);
+                    alstrPrecison.RemoveAt(4);
+                    alstrWidth.RemoveAt(4);
+                    removedCount = 1;
                 }
                 dnew.Columns.Add("Buy Qty", System.Type.GetType("System.String"));
 
@@ -213,10 +213,10 @@ public partial class Reports_PortfolioPerformanceFO_Beta : System.Web.UI.Page, S
                 }
                 else
                 {
-                    al.RemoveAt(8 - extracol);
-                    alfor1.RemoveAt(8 - extracol);
-                    alfor2.RemoveAt(8 - extracol);
-                    extracol = 2;
+                    alstrDataType.RemoveAt(8 - removedCount);
+                    alstrPrecison.RemoveAt(8 - removedCount);
+                    alstrWidth.RemoveAt(8 - removedCount);
+                    removedCount = 2;
                 }
 
                 dnew.Columns.Add("C/F Qty", System.Type.GetType("System.String"));
@@ -229,18 +229,18 @@ public partial class Reports_PortfolioPerformanceFO_Beta : System.Web.UI.Page, S
                 if (ddlmtmcalbasis.SelectedItem.Value.ToString() == "1")
                 {
                     dnew.Columns.Add("Close Price (Instrmnt)", System.Type.GetType("System.String"));
-                    al.RemoveAt(12 - extracol);
-                    alfor1.RemoveAt(12 - extracol);
-                    alfor2.RemoveAt(12 - extracol);
-                    extracol = 3;
+                    alstrDataType.RemoveAt(12 - removedCount);
+                    alstrPrecison.RemoveAt(12 - removedCount);
+                    alstrWidth.RemoveAt(12 - removedCount);
+                    removedCount = 3;
                 }
                 else if (ddlmtmcalbasis.SelectedItem.Value.ToString() == "2")
                 {
                     dnew.Columns.Add("Close Price (Asset)", System.Type.GetType("System.String"));
-                    al.RemoveAt(11 - extracol);
-                    alfor1.RemoveAt(11 - extracol);
-                    alfor2.RemoveAt(11 - extracol);
-                    extracol = 3;
+                    alstrDataType.RemoveAt(11 - removedCount);
+                    alstrPrecison.RemoveAt(11 - removedCount);
+                    alstrWidth.RemoveAt(11 - removedCount);
+                    removedCount = 3;
                 }
                 else
                 {
@@ -251,18 +251,18 @@ public partial class Reports_PortfolioPerformanceFO_Beta : System.Web.UI.Page, S
                 if (ddlmtmcalbasis.SelectedItem.Value.ToString() == "1")
                 {
                     dnew.Columns.Add("MTM (Instr.Close)", System.Type.GetType("System.String"));
-                    al.RemoveAt(14 - extracol);
-                    alfor1.RemoveAt(14 - extracol);
-                    alfor2.RemoveAt(14 - extracol);
-                    extracol = 4;
+                    alstrDataType.RemoveAt(14 - removedCount);
+                    alstrPrecison.RemoveAt(14 - removedCount);
+                    alstrWidth.RemoveAt(14 - removedCount);
+                    removedCount = 4;
                 }
                 else if (ddlmtmcalbasis.SelectedItem.Value.ToString() == "2")
                 {
                     dnew.Columns.Add("MTM (Asset.Close)", System.Type.GetType("System.String"));
-                    al.RemoveAt(13 - extracol);
-                    alfor1.RemoveAt(13 - extracol);
-                    alfor2.RemoveAt(13 - extracol);
-                    extracol = 4;
+                    alstrDataType.RemoveAt(13 - removedCount);
+                    alstrPrecison.RemoveAt(13 - removedCount);
+                    alstrWidth.RemoveAt(13 - removedCount);
+                    removedCount = 4;
                 }
 
                 else
@@ -273,19 +273,19 @@ public partial class Reports_PortfolioPerformanceFO_Beta : System.Web.UI.Page, S
                 if (ddlmtmcalbasis.SelectedItem.Value.ToString() == "1")
                 {
                     dnew.Columns.Add("Total P/L (Instr.Close)", System.Type.GetType("System.String"));
-                    al.RemoveAt(16 - extracol);
-                    alfor1.RemoveAt(16 - extracol);
-                    alfor2.RemoveAt(16 - extracol);
-                    extracol = 5;
+                    alstrDataType.RemoveAt(16 - removedCount);
+                    alstrPrecison.RemoveAt(16 - removedCount);
+                    alstrWidth.RemoveAt(16 - removedCount);
+                    removedCount = 5;
                 }
 
                 else if (ddlmtmcalbasis.SelectedItem.Value.ToString() == "2")
                 {
                     dnew.Columns.Add("Total P/L (Asset.Close)", System.Type.GetType("System.String"));
-                    al.RemoveAt(15 - extracol);
-                    alfor1.RemoveAt(15 - extracol);
-                    alfor2.RemoveAt(15 - extracol);
-                    extracol = 5;
+                    alstrDataType.RemoveAt(15 - removedCount);
+                    alstrPrecison.RemoveAt(15 - removedCount);
+                    alstrWidth.RemoveAt(15 - removedCount);
+                    removedCount = 5;
                 }
 
                 else
@@ -809,20 +809,20 @@ public partial class Reports_PortfolioPerformanceFO_Beta : System.Web.UI.Page, S
                 // column of dnew when B/F Qty and both MTM bases are present.
                 if (chknetpremium.Checked)
                 {
-                    string[] strsch11 = { "V", "V", "V", "N", "N", "N", "N", "N", "N", "N", "N", "N", "N", "N", "N", "N", "N", "N", "N", "N" };
-                    string[] strsch21 = { "150", "12", "12", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4" };
-                    string[] strsch31 = { "35", "12", "12", "12", "12", "12", "12", "12", "12", "12", "12", "12", "12", "12", "12", "12", "12", "12", "12", "12" };
+                    string[] Documentstrtype = { "V", "V", "V", "N", "N", "N", "N", "N", "N", "N", "N", "N", "N", "N", "N", "N", "N", "N", "N", "N" };
+                    string[] Documentstrtypeprecison = { "150", "12", "12", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4" };
+                    string[] Documentstrtypewidth = { "35", "12", "12", "12", "12", "12", "12", "12", "12", "12", "12", "12", "12", "12", "12", "12", "12", "12", "12", "12" };
 
                     // The file is written as Excel "2007", which is why the attachment path below
                     // ends in ".xlsx".
-                    oGenericExcelExport.ExportToMultipleExcel(strsch11, strsch21, strsch31, dnew, Server.MapPath(FilePath), "2007", filename1, MYHeader, null);
+                    oGenericExcelExport.ExportToMultipleExcel(Documentstrtype, Documentstrtypeprecison, Documentstrtypewidth, dnew, Server.MapPath(FilePath), "2007", filename1, MYHeader, null);
                 }
                 else if (!chknetpremium.Checked)
                 {
-                    string[] strsch12 = { "V", "V", "V", "N", "N", "N", "N", "N", "N", "N", "N", "N", "N", "N", "N", "N", "N", "N", "N" };
-                    string[] strsch22 = { "150", "12", "12", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4" };
-                    string[] strsch32 = { "35", "12", "12", "12", "12", "12", "12", "12", "12", "12", "12", "12", "12", "12", "12", "12", "12", "12", "12" };
-                    oGenericExcelExport.ExportToMultipleExcel(strsch12, strsch22, strsch32, dnew, Server.MapPath(FilePath), "2007", filename1, MYHeader, null);
+                    string[] Documentstrtype = { "V", "V", "V", "N", "N", "N", "N", "N", "N", "N", "N", "N", "N", "N", "N", "N", "N", "N", "N" };
+                    string[] Documentstrtypeprecison = { "150", "12", "12", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4", "18,4" };
+                    string[] Documentstrtypewidth = { "35", "12", "12", "12", "12", "12", "12", "12", "12", "12", "12", "12", "12", "12", "12", "12", "12", "12", "12" };
+                    oGenericExcelExport.ExportToMultipleExcel(Documentstrtype, Documentstrtypeprecison, Documentstrtypewidth, dnew, Server.MapPath(FilePath), "2007", filename1, MYHeader, null);
                 }
 
                 #endregion

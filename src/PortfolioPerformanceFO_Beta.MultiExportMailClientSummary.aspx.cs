@@ -232,12 +232,12 @@ public partial class Reports_PortfolioPerformanceFO_Beta : System.Web.UI.Page, S
 
                 // Prepare data structure for Excel export
                 DataTable dt = new DataTable();
-                // val counts how many entries have already been removed from the formatting lists.
+                // removedCount counts how many entries have already been removed from the formatting lists.
                 // Later RemoveAt calls subtract it from their original index. For example, with
                 // Premium unchecked and the Instrument Close basis, index 3 is removed first
-                // (val=1). Then 5-1=4 is removed, which drops the original Asset Close MTM entry.
+                // (removedCount=1). Then 5-1=4 is removed, which drops the original Asset Close MTM entry.
                 // Then 7-2=5 is removed, which drops the original Asset Close Total entry.
-                int val = 0; // Offset counter for dynamic column widths/decimals/alignments
+                int removedCount = 0; // Offset counter for dynamic column widths/decimals/alignments
                 dt.Clear();
 
                 // Define Alignment, Decimals, ColumnWidth
@@ -266,28 +266,28 @@ public partial class Reports_PortfolioPerformanceFO_Beta : System.Web.UI.Page, S
                     align.RemoveAt(3);
                     decimalarr.RemoveAt(3);
                     columenwidth.RemoveAt(3);
-                    val = 1;
+                    removedCount = 1;
                 }
 
                 // Add MTM columns based on selected basis
                 if (ddlmtmcalbasis.SelectedItem.Value.ToString() == "1") // Instrument Close
                 {
                     dt.Columns.Add("MTM (Instr.Close)", System.Type.GetType("System.String"));
-                    // Adjust formatting array indices based on previous removals (val)
-                    align.RemoveAt(5 - val);
-                    decimalarr.RemoveAt(5 - val);
-                    columenwidth.RemoveAt(5 - val);
-                    val = 2;
+                    // Adjust formatting array indices based on previous removals (removedCount)
+                    align.RemoveAt(5 - removedCount);
+                    decimalarr.RemoveAt(5 - removedCount);
+                    columenwidth.RemoveAt(5 - removedCount);
+                    removedCount = 2;
                 }
                 else if (ddlmtmcalbasis.SelectedItem.Value.ToString() == "2") // Asset Close
                 {
-                    // For the Asset Close basis, 4-val removes the original Instrument Close MTM
+                    // For the Asset Close basis, 4-removedCount removes the original Instrument Close MTM
                     // entry when Premium was already removed.
                     dt.Columns.Add("MTM (Asset.Close)", System.Type.GetType("System.String"));
-                    align.RemoveAt(4 - val);
-                    decimalarr.RemoveAt(4 - val);
-                    columenwidth.RemoveAt(4 - val);
-                    val = 2;
+                    align.RemoveAt(4 - removedCount);
+                    decimalarr.RemoveAt(4 - removedCount);
+                    columenwidth.RemoveAt(4 - removedCount);
+                    removedCount = 2;
                 }
                 else // Both
                 {
@@ -300,18 +300,18 @@ public partial class Reports_PortfolioPerformanceFO_Beta : System.Web.UI.Page, S
                 if (ddlmtmcalbasis.SelectedItem.Value.ToString() == "1")
                 {
                     dt.Columns.Add("Total P/L (Instr.Close)", System.Type.GetType("System.String"));
-                    align.RemoveAt(7 - val);
-                    decimalarr.RemoveAt(7 - val);
-                    columenwidth.RemoveAt(7 - val);
-                    val = 3;
+                    align.RemoveAt(7 - removedCount);
+                    decimalarr.RemoveAt(7 - removedCount);
+                    columenwidth.RemoveAt(7 - removedCount);
+                    removedCount = 3;
                 }
                 else if (ddlmtmcalbasis.SelectedItem.Value.ToString() == "2")
                 {
                     dt.Columns.Add("Total P/L (Asset.Close)", System.Type.GetType("System.String"));
-                    align.RemoveAt(6 - val);
-                    decimalarr.RemoveAt(6 - val);
-                    columenwidth.RemoveAt(6 - val);
-                    val = 3;
+                    align.RemoveAt(6 - removedCount);
+                    decimalarr.RemoveAt(6 - removedCount);
+                    columenwidth.RemoveAt(6 - removedCount);
+                    removedCount = 3;
                 }
                 else
                 {
