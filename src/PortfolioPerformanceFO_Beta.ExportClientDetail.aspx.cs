@@ -29,17 +29,17 @@ public partial class Reports_PortfolioPerformanceFO_Beta : System.Web.UI.Page, S
             // are filled.
             dt = ds.Tables[0].Copy();
             dt.Clear();
-            // The type, alignment and width arrays are positional and hold 18 entries each, one
+            // The type, precision and width arrays are positional and hold 18 entries each, one
             // per display column in the order they are added below.
-            string[] ht = { "V", "V", "V", "N", "N", "N", "N", "N", "N", "N", "N", "N", "N", "N", "N", "N", "N", "N" };
+            string[] strDataType = { "V", "V", "V", "N", "N", "N", "N", "N", "N", "N", "N", "N", "N", "N", "N", "N", "N", "N" };
             // "40" is a text width and "18,2" a numeric precision and scale, matching the "V" and
             // "N" entries at the same position in the type array.
-            string[] aligh = { "40", "40", "40", "18,2", "18,2", "18,2", "18,2", "18,2", "18,2", "18,2", "18,2", "18,2", "18,2", "18,2", "18,2", "18,2", "18,2", "18,2" };
-            string[] wt = { "30", "10", "12", "15", "15", "15", "15", "15", "15", "15", "15", "15", "15", "15", "15", "15", "15", "15" };
+            string[] strPrecison = { "40", "40", "40", "18,2", "18,2", "18,2", "18,2", "18,2", "18,2", "18,2", "18,2", "18,2", "18,2", "18,2", "18,2", "18,2", "18,2", "18,2" };
+            string[] strWidth = { "30", "10", "12", "15", "15", "15", "15", "15", "15", "15", "15", "15", "15", "15", "15", "15", "15", "15" };
 
-            ArrayList hideColumn = new ArrayList(ht);
-            ArrayList Alignment = new ArrayList(aligh);
-            ArrayList width = new ArrayList(wt);
+            ArrayList alstrDataType = new ArrayList(strDataType);
+            ArrayList alstrPrecison = new ArrayList(strPrecison);
+            ArrayList alstrWidth = new ArrayList(strWidth);
             // Display columns are all typed as string, so numeric values from the source are
             // stored in their string form.
             dt.Columns.Add("Asset", System.Type.GetType("System.String"));
@@ -272,15 +272,15 @@ public partial class Reports_PortfolioPerformanceFO_Beta : System.Web.UI.Page, S
                     if (chkOpenPosition.Checked)
                     {
                         #region Remove()
-                        string[] ht11 = { "V", "V", "V", "N", "N" };
-                        string[] aligh11 = { "40", "40", "40", "18,2", "18,2" };
-                        string[] wt11 = { "30", "10", "12", "15", "15" };
+                        string[] strDataType11 = { "V", "V", "V", "N", "N" };
+                        string[] strPrecison11 = { "40", "40", "40", "18,2", "18,2" };
+                        string[] strWidth11 = { "30", "10", "12", "15", "15" };
 
                         // These lists are built from the 18-entry arrays above, not from the
                         // 5-entry arrays declared just before them.
-                        ArrayList hideColumn11 = new ArrayList(ht);
-                        ArrayList Alignment11 = new ArrayList(aligh);
-                        ArrayList width11 = new ArrayList(wt);
+                        ArrayList alstrDataType11 = new ArrayList(strDataType);
+                        ArrayList alstrPrecison11 = new ArrayList(strPrecison);
+                        ArrayList alstrWidth11 = new ArrayList(strWidth);
 
                         foreach (DataTable dttoremove in dtsplitbyclient)
                         {
@@ -296,13 +296,13 @@ public partial class Reports_PortfolioPerformanceFO_Beta : System.Web.UI.Page, S
                             }
                         }
                         #endregion 
-                        ExcelExportDistCopy(ht11, aligh11, wt11, hideColumn11, Alignment11, width11, dtsplitbyclient, sFilename1);
+                        ExcelExportDistCopy(strDataType11, strPrecison11, strWidth11, alstrDataType11, alstrPrecison11, alstrWidth11, dtsplitbyclient, sFilename1);
                         // Each distribution branch returns right after its export, so the
                         // open-position single-file path below runs only when distribution is not
                         // ticked.
                         return;
                     }
-                    ExcelExportDistCopy(ht, aligh, wt, hideColumn, Alignment, width, dtsplitbyclient, sFilename1);
+                    ExcelExportDistCopy(strDataType, strPrecison, strWidth, alstrDataType, alstrPrecison, alstrWidth, dtsplitbyclient, sFilename1);
                     return;
             }
             if (chkOpenPosition.Checked)
@@ -313,13 +313,13 @@ public partial class Reports_PortfolioPerformanceFO_Beta : System.Web.UI.Page, S
                         this.ViewState["dtReportHeader"] = null;
                         this.ViewState["dtReportFooter"] = null;
                         #region Remove()
-                        string[] ht1 = { "V", "V", "V", "N", "N" };
-                        string[] aligh1 = { "40", "40", "40", "18,2", "18,2" };
-                        string[] wt1 = { "30", "10", "12", "15", "15" };
+                        string[] strDataType1 = { "V", "V", "V", "N", "N" };
+                        string[] strPrecison1 = { "40", "40", "40", "18,2", "18,2" };
+                        string[] strWidth1 = { "30", "10", "12", "15", "15" };
 
-                        ArrayList hideColumn1 = new ArrayList(ht);
-                        ArrayList Alignment1 = new ArrayList(aligh);
-                        ArrayList width1 = new ArrayList(wt);
+                        ArrayList alstrDataType1 = new ArrayList(strDataType);
+                        ArrayList alstrPrecison1 = new ArrayList(strPrecison);
+                        ArrayList alstrWidth1 = new ArrayList(strWidth);
 
                         // Same backward trim as for the distribution tables, applied to the full
                         // report table: Asset, Instr. Type, Expiry, Strike and C/F Qty remain.
@@ -341,7 +341,7 @@ public partial class Reports_PortfolioPerformanceFO_Beta : System.Web.UI.Page, S
                         // DateTime.Now.Ticks makes the file name differ from one export to the
                         // next for the same segment and user.
                         filename[0] = "PortfolioClientDetailReport_" + Session["usersegid"] + "_" + Session["userid"] + "_" + DateTime.Now.Ticks;
-                        ExcelExportDistCopy(ht1, aligh1, wt1, hideColumn1, Alignment1, width1, dts, filename);
+                        ExcelExportDistCopy(strDataType1, strPrecison1, strWidth1, alstrDataType1, alstrPrecison1, alstrWidth1, dts, filename);
                         return;
             }
             // The full report is sent only when no distribution or open-position files were
